@@ -86,6 +86,47 @@ class OneBox
         this.CalcPlace();
     }
 
+    //ユーザーが子要素を追加する場合
+    public OneBox(OneBox par, int newID, string text, string fName, float fSize, Color fColor, float bWid, Color bColor, int width, int height)
+    {
+        this.id = newID;
+        this.parent = par;
+        // The new box goes to the shorter side (childLU when equal), so causes alternate. A child
+        // of an 'L' or 'R' box points 'U' or 'D'; a child of a 'U' or 'D' box points 'L' or 'R'.
+        bool lu = par.childLU.Length <= par.childRD.Length;
+        if (par.direction == (sbyte)'L' || par.direction == (sbyte)'R')
+        {
+            this.direction = lu ? (sbyte)'U' : (sbyte)'D';
+        }
+        else
+        {
+            this.direction = lu ? (sbyte)'L' : (sbyte)'R';
+        }
+        if (lu)
+        {
+            Array.Resize(ref par.childLU, par.childLU.Length + 1);
+            par.childLU[par.childLU.Length - 1] = this;
+        }
+        else
+        {
+            Array.Resize(ref par.childRD, par.childRD.Length + 1);
+            par.childRD[par.childRD.Length - 1] = this;
+        }
+        this.childNumber = 0;
+        this.text = text;
+        this.fontName = fName;
+        this.fontSize = fSize;
+        this.fontColor = fColor;
+        this.boxColor = bColor;
+        this.boxBarWidth = bWid;
+        this.place.Width = width;
+        this.place.Height = height;
+        this.arrowOffset = (float)this.place.Width * 1.1F;
+        this.childLU = new OneBox[0];
+        this.childRD = new OneBox[0];
+        // The apex and place are set by the layout (ConsoleInfomation.CalcBoxPlace).
+    }
+
     public OneBox()
     {
 

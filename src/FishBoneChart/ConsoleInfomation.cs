@@ -1142,6 +1142,105 @@ namespace FishBoneChart
       CalcBoxPlace();
     }
     /// <summary>
+    /// ルートボックスの位置から、全ボックスの矢印と位置を求め直す
+    /// </summary>
+    private void CalcBoxPlace()
+    {
+      OneBox root = boxes[0];
+      root.arrowApex = new PointF(root.place.X, root.place.Y + root.place.Height * 0.5f);
+      foreach (OneBox spine in Children(root))
+      {
+        CalcBoxArea(spine);
+        //--背骨はルートの矢印頂点から始まる
+        spine.arrowApex = root.arrowApex;
+        PlaceBox(spine);
+      }
+      root.ChildNum();
+    }
+    /// <summary>
+    /// box 以下の矢印の長さと子の間隔を決め、box とその子孫（箱と矢印）が占める範囲を
+    /// box の矢印頂点からの相対座標で返す
+    /// </summary>
+    /// <param name="box">対象のボックス</param>
+    /// <returns>矢印頂点から見た占有範囲</returns>
+    private RectangleF CalcBoxArea(OneBox box)
+    {
+      OneBox[] children = Children(box);
+      RectangleF[] areas = new RectangleF[children.Length];
+      for (int i = 0; i < children.Length; i++)
+      {
+        //--子の範囲を box の向きに沿って、頂点側（Back）と先側（Fore）に分ける
+        RectangleF a = areas[i] = CalcBoxArea(children[i]);
+        switch (box.direction)
+        {
+          case (sbyte)'L':
+            children[i].apexBackOffset = a.Right;
+            children[i].apexForeOffset = -a.Left;
+            break;
+          case (sbyte)'R':
+            children[i].apexBackOffset = -a.Left;
+            children[i].apexForeOffset = a.Right;
+            break;
+          case (sbyte)'U':
+            children[i].apexBackOffset = a.Bottom;
+            children[i].apexForeOffset = -a.Top;
+            break;
+          case (sbyte)'D':
+            children[i].apexBackOffset = -a.Top;
+            children[i].apexForeOffset = a.Bottom;
+            break;
+        }
+      }
+      box.CopyApexOffset();
+      //--矢印は幅の1.1倍以上、かつ箱が全ての子の先に来る長さ
+      box.arrowOffset = box.place.Width * 1.1f;
+      foreach (OneBox[] side in new OneBox[][] { box.childLU, box.childRD })
+      {
+        if (side.Length > 0)
+        {
+          OneBox last = side[side.Length - 1];
+          box.arrowOffset = Math.Max(box.arrowOffset,
+            last.apexBeforeOffset + last.apexBackOffset + last.apexForeOffset);
+        }
+      }
+      box.CalcPlace();
+      //--箱の位置は整数に丸められるため、1ずつ広く取る
+      RectangleF area = box.place;
+      area.Inflate(1, 1);
+      area = RectangleF.Union(area, new RectangleF(box.arrowApex, SizeF.Empty));
+      area.Offset(-box.arrowApex.X, -box.arrowApex.Y);
+      for (int i = 0; i < children.Length; i++)
+      {
+        children[i].CalcApex();
+        areas[i].Offset(children[i].arrowApex.X - box.arrowApex.X, children[i].arrowApex.Y - box.arrowApex.Y);
+        area = RectangleF.Union(area, areas[i]);
+      }
+      return area;
+    }
+    /// <summary>
+    /// box の矢印頂点から、box と子孫の位置を決める
+    /// </summary>
+    /// <param name="box">矢印頂点が決まったボックス</param>
+    private void PlaceBox(OneBox box)
+    {
+      box.CalcPlace();
+      foreach (OneBox child in Children(box))
+      {
+        child.CalcApex();
+        PlaceBox(child);
+      }
+    }
+    /// <summary>
+    /// childLU と childRD を続けた配列
+    /// </summary>
+    private static OneBox[] Children(OneBox box)
+    {
+      OneBox[] children = new OneBox[box.childLU.Length + box.childRD.Length];
+      box.childLU.CopyTo(children, 0);
+      box.childRD.CopyTo(children, box.childLU.Length);
+      return children;
+    }
+    /// <summary>
     /// インストールされているフォント一覧に従って
     /// fontList の値を入れ替える
     /// </summary>
