@@ -529,6 +529,9 @@ namespace FishBoneChart
             if (pDialog.ShowDialog() == DialogResult.OK)
             {
                 pDoc.PrinterSettings = pDialog.PrinterSettings;
+                // Mono's preview leaves its own controller on the document, which would send
+                // the pages to the preview again instead of the printer.
+                pDoc.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
                 pDoc.Print();
             }
         }
