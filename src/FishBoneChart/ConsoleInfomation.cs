@@ -1165,6 +1165,8 @@ namespace FishBoneChart
     /// <returns>矢印頂点から見た占有範囲</returns>
     private RectangleF CalcBoxArea(OneBox box)
     {
+      //--丸めが前回の位置によらないよう、頂点を原点に置いて測る
+      box.arrowApex = PointF.Empty;
       OneBox[] children = Children(box);
       RectangleF[] areas = new RectangleF[children.Length];
       for (int i = 0; i < children.Length; i++)
@@ -1204,15 +1206,14 @@ namespace FishBoneChart
         }
       }
       box.CalcPlace();
-      //--箱の位置は整数に丸められるため、1ずつ広く取る
+      //--箱の位置は整数に丸められるため1ずつ広く取り、矢印の頂点（原点）を含める
       RectangleF area = box.place;
       area.Inflate(1, 1);
-      area = RectangleF.Union(area, new RectangleF(box.arrowApex, SizeF.Empty));
-      area.Offset(-box.arrowApex.X, -box.arrowApex.Y);
+      area = RectangleF.Union(area, RectangleF.Empty);
       for (int i = 0; i < children.Length; i++)
       {
         children[i].CalcApex();
-        areas[i].Offset(children[i].arrowApex.X - box.arrowApex.X, children[i].arrowApex.Y - box.arrowApex.Y);
+        areas[i].Offset(children[i].arrowApex);
         area = RectangleF.Union(area, areas[i]);
       }
       return area;
