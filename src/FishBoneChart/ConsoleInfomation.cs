@@ -504,7 +504,6 @@ namespace FishBoneChart
     {
       if (selectedPos >= 0)
       {
-        AddRecord();
         boxes[selectedPos].text = txInput.Text;
         boxes[selectedPos].fontName = fontList.SelectedItem.ToString();
         boxes[selectedPos].fontSize = Convert.ToSingle(nuFontSize.Value);
@@ -518,6 +517,7 @@ namespace FishBoneChart
         selectedPos = -1;
         CalcBoxPlace();
         DrawBoxes(false, false);
+        AddRecord();
       }
     }
     /// <summary>
@@ -527,7 +527,6 @@ namespace FishBoneChart
     {
       if (selectedPos >= 0)
       {
-        AddRecord();
         if (selectedPos == 0)
         {
           selectedPos = 1;
@@ -548,6 +547,7 @@ namespace FishBoneChart
           Convert.ToInt32(nuHeight.Value)   //新規ボックスの高さ
           );
         CalcBoxPlace();
+        AddRecord();
         txInput.Text = "";
         boxDrawTimer.Enabled = true;
       }
@@ -560,9 +560,6 @@ namespace FishBoneChart
     {
       int lu = 0;
       int rd = 0;
-      //=====================
-      //--バックアップレコード作成
-      AddRecord();
       //=====================
       //--削除対象ボックスの子供も削除
       for (int i = boxes[id].childLU.Length - 1; i >= 0; i--)
@@ -657,6 +654,7 @@ namespace FishBoneChart
       {
         DeleteBox(i);
         CalcBoxPlace();
+        AddRecord();
         selectedPos = -1;
         txInput.Text = "";
         boxDrawTimer.Enabled = true;
@@ -1512,6 +1510,7 @@ namespace FishBoneChart
               {
                 ID.Dispose();
               }
+              record[i] = null;
             }
           }
         }
