@@ -71,6 +71,19 @@ sealed class Window : IDisposable
         return Boxes.SingleOrDefault(b => b.text == text);
     }
 
+    /// <summary>A mouse event on a control, such as "OnMouseClick", as a user's click raises it.</summary>
+    public static void Raise(Control control, string handler, int x, int y)
+    {
+        typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+    }
+
+    /// <summary>The colour a picture box shows at a point.</summary>
+    public static Color Shown(PictureBox pict, int x, int y)
+    {
+        return ((Bitmap)pict.Image).GetPixel(x, y);
+    }
+
     /// <summary>Lets the chart's timers fire.</summary>
     public static void Pump()
     {
