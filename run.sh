@@ -17,7 +17,7 @@ fi
 bash stubs/printer.sh
 if [ -z "$DISPLAY" ]; then
   export DISPLAY=:99
-  if [ ! -e /tmp/.X11-unix/X99 ]; then
+  if ! pgrep -f "Xvfb :99" >/dev/null; then
     Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &
     sleep 2
   fi
