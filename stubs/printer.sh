@@ -7,13 +7,13 @@ if ! command -v cupsd >/dev/null || [ ! -e /usr/lib/cups/backend/cups-pdf ]; the
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y cups printer-driver-cups-pdf
 fi
-if ! pgrep -x cupsd >/dev/null; then
+if ! lpstat -r 2>/dev/null | grep -q "scheduler is running"; then
   cupsd
+  for i in $(seq 1 30); do
+    lpstat -r 2>/dev/null | grep -q "scheduler is running" && break
+    sleep 1
+  done
 fi
-for i in $(seq 1 30); do
-  lpstat -r 2>/dev/null | grep -q "scheduler is running" && break
-  sleep 1
-done
 if ! lpstat -p PDF >/dev/null 2>&1; then
   lpadmin -p PDF -E -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd
 fi
