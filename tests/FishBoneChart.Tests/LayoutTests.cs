@@ -67,6 +67,7 @@ public class LayoutTests
             w.Add(c, "C1");
             w.Add(d, "D1");
             OneBox[] boxes = w.Boxes;
+            Assert.True(w.Chart.baseBMP.Height > w.Get<PictureBox>("pictMain").Height);
 
             for (int i = 0; i < boxes.Length; i++)
             {
