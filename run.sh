@@ -8,8 +8,6 @@ cd "$(dirname "$0")"
 missing=""
 command -v mono >/dev/null || missing="$missing mono-complete"
 command -v Xvfb >/dev/null || missing="$missing xvfb"
-command -v cupsd >/dev/null || missing="$missing cups"
-[ -e /usr/lib/cups/backend/cups-pdf ] || missing="$missing printer-driver-cups-pdf"
 if [ -n "$missing" ]; then
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y $missing
