@@ -481,7 +481,7 @@ namespace FishBoneChart
             {
                 if (ppControl.Zoom * 1.25 <= 50)
                 {
-                    ppControl.Zoom *= 1.25;
+                    ppControl.Zoom = Math.Max(ppControl.Zoom * 1.25, 0.02);
                 }
                 else
                 {
@@ -530,8 +530,9 @@ namespace FishBoneChart
             {
                 pDoc.PrinterSettings = pDialog.PrinterSettings;
                 // Mono's preview leaves its own controller on the document, which would send
-                // the pages to the preview again instead of the printer.
-                pDoc.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
+                // the pages to the preview again instead of the printer. A plain controller lets
+                // the preview take the document back on its next refresh.
+                pDoc.PrintController = new StandardPrintController();
                 pDoc.Print();
             }
         }

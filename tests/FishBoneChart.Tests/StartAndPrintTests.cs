@@ -56,4 +56,16 @@ public class StartAndPrintTests
             }
         }
     }
+
+    [Fact]
+    public void ZoomPlusFirstKeepsAZoomAboveZero()
+    {
+        using (Window w = new Window())
+        using (PrintForm form = new PrintForm(ref w.Chart.baseBMP, w.Chart.savePath))
+        {
+            ToolStrip bar = form.Controls.Find("ts1", true).OfType<ToolStrip>().Single();
+            ((ToolStripButton)bar.Items["tsZoomP"]).PerformClick();
+            Assert.True(form.Controls.Find("ppControl", true).OfType<PrintPreviewControl>().Single().Zoom > 0);
+        }
+    }
 }
