@@ -577,7 +577,14 @@ namespace FishBoneChart
 
         private void miOpen_Click(object sender, EventArgs e)
         {
-            consoleInfo.Load();
+            try
+            {
+                consoleInfo.Load();
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                // Load(string) has shown the message and left the chart as it was.
+            }
         }
 
         private void miSave_Click(object sender, EventArgs e)
