@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 
 /// <summary>
@@ -96,5 +97,24 @@ class SaveData
         {
             this.saveBoxes[i] = new SaveBox(source[i]);
         }
+    }
+}
+
+/// <summary>
+/// Lets a chart file name only the types that a save holds, so that reading a file builds no
+/// other type. Any other name stops the read with a SerializationException.
+/// </summary>
+sealed class SaveDataBinder : SerializationBinder
+{
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        foreach (Type type in new Type[] { typeof(SaveData), typeof(SaveBox), typeof(Rectangle), typeof(Color) })
+        {
+            if (type.FullName == typeName)
+            {
+                return type;
+            }
+        }
+        throw new SerializationException("A chart file does not hold the type " + typeName + ".");
     }
 }

@@ -856,9 +856,11 @@ namespace FishBoneChart
     {
       FileStream fs = new FileStream(path, FileMode.Open);
       SaveData result = new SaveData();
+      OneBox[] shown = boxes;
       try
       {
         BinaryFormatter Fb0 = new BinaryFormatter();
+        Fb0.Binder = new SaveDataBinder();
         result = Fb0.Deserialize(fs) as SaveData;
         Load(result.saveBoxes);
         savePath = path;
@@ -867,6 +869,8 @@ namespace FishBoneChart
       }
       catch (SerializationException se)
       {
+        //--読み込み前のボックスに戻す
+        boxes = shown;
         MessageBox.Show(
           "Failed to deserialize.\r\n" +
           "Reason:\r\n\r\n" +
@@ -948,6 +952,7 @@ namespace FishBoneChart
       catch (Exception Ex)
       {
         txError.Text = Ex.ToString();
+        throw new SerializationException(Ex.Message, Ex);
       }
     }
 

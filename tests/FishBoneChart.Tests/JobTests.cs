@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Xunit;
 
@@ -243,6 +245,15 @@ public class JobTests
                 {
                     again.Chart.Load(path);
                     Assert.NotNull(again.Find("C"));
+
+                    // A file that holds something other than a chart is refused, and the chart stays.
+                    using (FileStream fs = new FileStream(path, FileMode.Create))
+                    {
+                        new BinaryFormatter().Serialize(fs, new Point(3, 4));
+                    }
+                    OneBox[] shown = again.Boxes;
+                    Assert.Throws<SerializationException>(() => Window.ClosingMessages(() => again.Chart.Load(path)));
+                    Assert.Same(shown, again.Boxes);
                 }
             }
         }

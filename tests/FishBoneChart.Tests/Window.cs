@@ -95,6 +95,23 @@ sealed class Window : IDisposable
         }
     }
 
+    /// <summary>Runs an action and presses OK on each message box that it shows.</summary>
+    public static void ClosingMessages(Action action)
+    {
+        using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 300 })
+        {
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                {
+                    box.Close();
+                }
+            };
+            timer.Start();
+            action();
+        }
+    }
+
     public void Dispose()
     {
         Form.Dispose();
