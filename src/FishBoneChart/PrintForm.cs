@@ -335,11 +335,13 @@ namespace FishBoneChart
             }
 
             float zoomWidth = Convert.ToSingle(1.0 / zoomExpand);
+            // A tile has the bitmap's aspect ratio, so it fills the margin area's width or height
+            // from its top left corner and is not stretched in the other direction.
             RectangleF destRect = new RectangleF();
             destRect.X = left;
             destRect.Y = top;
-            destRect.Width = xProvisionWidth;
-            destRect.Height = yProvisionHeight;
+            destRect.Width = Math.Min(xProvisionWidth, yProvisionHeight * printBMP.Width / printBMP.Height);
+            destRect.Height = Math.Min(yProvisionHeight, xProvisionWidth * printBMP.Height / printBMP.Width);
 
             RectangleF sourceRect = new RectangleF();
             // Each tile takes 1/zoomExpand of the bitmap in each direction. Example: a 1000x600
@@ -352,8 +354,6 @@ namespace FishBoneChart
 
             e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
-            // The source tile is stretched to fill the whole margin area, so the printed scale
-            // follows the page size.
             e.Graphics.DrawImage(printBMP, destRect, sourceRect, GraphicsUnit.Pixel);
 
             string boundMode = tscBound.SelectedItem.ToString();
@@ -407,13 +407,13 @@ namespace FishBoneChart
 
         /// <summary>
         /// A field that fails to parse falls back to 1, or to a margin of 100, and the exception is
-        /// shown. The rest are still applied.
+        /// shown. A tile count of 0 counts as 1. The rest are still applied.
         /// </summary>
         private void SetExpanding()
         {
             try
             {
-                vExpand = ushort.Parse(tsVexpand.Text);
+                vExpand = Math.Max((ushort)1, ushort.Parse(tsVexpand.Text));
             }
             catch (Exception ex)
             {
@@ -422,7 +422,7 @@ namespace FishBoneChart
             }
             try
             {
-                hExpand = ushort.Parse(tsHexpand.Text);
+                hExpand = Math.Max((ushort)1, ushort.Parse(tsHexpand.Text));
             }
             catch (Exception ex)
             {

@@ -58,6 +58,37 @@ public class StartAndPrintTests
     }
 
     [Fact]
+    public void PrintKeepsThePicturesShapeAndTakesZeroTilesAsOne()
+    {
+        // A tall picture on the landscape page: its height fills the margin area.
+        Bitmap chart = new Bitmap(100, 300);
+        using (Graphics g = Graphics.FromImage(chart))
+        {
+            g.Clear(Color.Red);
+        }
+        using (PrintForm form = new PrintForm(ref chart, ""))
+        {
+            ToolStrip bar = form.Controls.Find("ts1", true).OfType<ToolStrip>().Single();
+            bar.Items["tsHexpand"].Text = "0";
+            bar.Items["tsVexpand"].Text = "0";
+            // White draws no frame, so only the picture is red.
+            ((ToolStripComboBox)bar.Items["tscBound"]).SelectedIndex = 2;
+
+            PreviewPrintController preview = new PreviewPrintController();
+            PrintDocument doc = form.Controls.Find("ppControl", true).OfType<PrintPreviewControl>().Single().Document;
+            doc.PrintController = preview;
+            doc.Print();
+            PreviewPageInfo[] pages = preview.GetPreviewPageInfo();
+            Assert.Single(pages);
+
+            Bitmap page = new Bitmap(pages[0].Image);
+            int width = Enumerable.Range(0, page.Width).Count(x => Enumerable.Range(0, page.Height).Any(y => page.GetPixel(x, y).R > 200 && page.GetPixel(x, y).G < 100));
+            int height = Enumerable.Range(0, page.Height).Count(y => Enumerable.Range(0, page.Width).Any(x => page.GetPixel(x, y).R > 200 && page.GetPixel(x, y).G < 100));
+            Assert.InRange((double)height / width, 2.8, 3.2);
+        }
+    }
+
+    [Fact]
     public void ZoomPlusFirstKeepsAZoomAboveZero()
     {
         using (Window w = new Window())
