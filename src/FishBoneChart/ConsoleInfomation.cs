@@ -756,7 +756,7 @@ namespace FishBoneChart
         fs.Close();
         return true;
       }
-      catch (SerializationException se)
+      catch (Exception se)
       {
         if (fs != null)
         {
@@ -1036,7 +1036,7 @@ namespace FishBoneChart
             break;
         }
       }
-      catch (SerializationException se)
+      catch (Exception se)
       {
         MessageBox.Show(
           "Failed to Saving.\r\n" +
