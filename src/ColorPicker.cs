@@ -100,7 +100,12 @@ class ColorPicker
     public void Resize()
     {
         // The bitmaps must be rebuilt at the new control sizes before drawing. CalcColor divides
-        // by the pickBMP size, so this must run before any pick or draw.
+        // by the pickBMP size, so this must run before any pick or draw. The old ones are disposed.
+        if (pickBMP != null)
+        {
+            pickBMP.Dispose();
+            resBMP.Dispose();
+        }
         pickBMP = new Bitmap(pictPicker.Width, pictPicker.Height);
         resBMP = new Bitmap(pictResult.Width, pictResult.Height);
 
@@ -181,11 +186,12 @@ class ColorPicker
     {
         try
         {
-            // The Graphics object is never disposed here, and resBMP is reused on every call.
+            // resBMP is reused on every call.
             Graphics g = Graphics.FromImage(resBMP);
 
             //g.ClearではresBMPが色resultで塗りつぶされる
             g.Clear(result);
+            g.Dispose();
 
             pictResult.Image = resBMP;
         }

@@ -247,6 +247,7 @@ namespace FishBoneChart
               strBrush.Color = boxes[h].fontColor;
               RectangleF textArea = boxes[h].place;
               g.DrawString(boxes[h].text, font, strBrush, textArea);
+              font.Dispose();
             }
             //======================
             //--矢印を書く
@@ -257,6 +258,10 @@ namespace FishBoneChart
             OneBox Box = boxes[h];
             g.DrawLine(arrowPen, Box.arrowRoot, Box.arrowApex);
           }
+          g.Dispose();
+          boxPen.Dispose();
+          arrowPen.Dispose();
+          strBrush.Dispose();
           //======================
           //--表示用にビットマップを変換
           drawBMP = baseBMP;
@@ -283,6 +288,7 @@ namespace FishBoneChart
       R.Width = (float)(drawBMP.Width * zoom);
       R.Height = (float)(drawBMP.Height * zoom);
       g.DrawImage(drawBMP, R);
+      g.Dispose();
 
       pictMain.Image = outBMP;
     }
@@ -1277,6 +1283,7 @@ namespace FishBoneChart
       {
         try
         {
+          Bitmap shown = selectBMP;
           selectBMP = new Bitmap(baseBMP);
           Graphics g = Graphics.FromImage(selectBMP);
 
@@ -1309,7 +1316,12 @@ namespace FishBoneChart
 
           //===========================
           //--描画
+          g.Dispose();
           drawBMP = selectBMP;
+          if (shown != null)
+          {
+            shown.Dispose();
+          }
           DrawPict();
           SetBoxInfo();
         }

@@ -373,6 +373,7 @@ namespace FishBoneChart
                     pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
                 }
                 e.Graphics.DrawRectangle(pen, rect);
+                pen.Dispose();
             }
             // The tile label sits just above the top margin, one font height plus 1 above it, and
             // is shown only when there is more than one tile.
@@ -383,6 +384,8 @@ namespace FishBoneChart
                 SolidBrush brush = new SolidBrush(Color.Black);
                 double strpos = destRect.Y;
                 e.Graphics.DrawString(str, font, brush, destRect.X, (float)(strpos - (float)font.Height - 1));
+                font.Dispose();
+                brush.Dispose();
             }
             // Tiles go in row-major order: x advances first, then y with x reset to 0. After the
             // last tile both are reset, so the next preview or print starts again at (0,0).
@@ -624,6 +627,7 @@ namespace FishBoneChart
             try
             {
                 this.DisposeComponents();
+                printBMP.Dispose();
             }
             finally
             {
