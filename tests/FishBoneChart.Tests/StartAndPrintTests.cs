@@ -82,8 +82,13 @@ public class StartAndPrintTests
             Assert.Single(pages);
 
             Bitmap page = new Bitmap(pages[0].Image);
-            int width = Enumerable.Range(0, page.Width).Count(x => Enumerable.Range(0, page.Height).Any(y => page.GetPixel(x, y).R > 200 && page.GetPixel(x, y).G < 100));
-            int height = Enumerable.Range(0, page.Height).Count(y => Enumerable.Range(0, page.Width).Any(x => page.GetPixel(x, y).R > 200 && page.GetPixel(x, y).G < 100));
+            bool Red(int x, int y)
+            {
+                Color c = page.GetPixel(x, y);
+                return c.R > 200 && c.G < 100;
+            }
+            int width = Enumerable.Range(0, page.Width).Count(x => Enumerable.Range(0, page.Height).Any(y => Red(x, y)));
+            int height = Enumerable.Range(0, page.Height).Count(y => Enumerable.Range(0, page.Width).Any(x => Red(x, y)));
             Assert.InRange((double)height / width, 2.8, 3.2);
         }
     }
