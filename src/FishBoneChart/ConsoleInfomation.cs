@@ -130,7 +130,6 @@ namespace FishBoneChart
       NumericUpDown b_height
       )
     {
-      Timer T;
       //==================
       //--表示用画像初期化
       pictMain = main;
@@ -154,20 +153,20 @@ namespace FishBoneChart
       boxColor = new ColorPicker(boxPick, boxRes);
       fontColor = new ColorPicker(fontPick, fontRes);
 
-      T = resizeTimer = new Timer();
-      T.Enabled = false;
+      resizeTimer = new Timer();
+      resizeTimer.Enabled = false;
       resizeTimer.Interval = 300;
       resizeTimer.Tick += new EventHandler(resizeTimer_Tick);
-      T = movingTimer = new Timer();
-      T.Enabled = false;
+      movingTimer = new Timer();
+      movingTimer.Enabled = false;
       movingTimer.Interval = 100;
       movingTimer.Tick += new EventHandler(movingTimer_Tick);
-      T = boxDrawTimer = new Timer();
-      T.Enabled = false;
+      boxDrawTimer = new Timer();
+      boxDrawTimer.Enabled = false;
       boxDrawTimer.Interval = 200;
       boxDrawTimer.Tick += new EventHandler(boxDrawTimer_Tick);
-      T = handleTimer = new Timer();
-      T.Enabled = false;
+      handleTimer = new Timer();
+      handleTimer.Enabled = false;
       handleTimer.Interval = 200;
       handleTimer.Tick += new EventHandler(handleTimer_Tick);
       //==================
@@ -757,8 +756,8 @@ namespace FishBoneChart
 
         //--保存
         fs = new FileStream(path, FileMode.Create);
-        BinaryFormatter Fb0 = new BinaryFormatter();
-        Fb0.Serialize(fs, data);
+        BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Serialize(fs, data);
         fs.Close();
         return true;
       }
@@ -865,9 +864,9 @@ namespace FishBoneChart
       OneBox[] shown = boxes;
       try
       {
-        BinaryFormatter Fb0 = new BinaryFormatter();
-        Fb0.Binder = new SaveDataBinder();
-        result = Fb0.Deserialize(fs) as SaveData;
+        BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new SaveDataBinder();
+        result = formatter.Deserialize(fs) as SaveData;
         Load(result.saveBoxes);
         savePath = path;
         CalcBoxPlace();
@@ -1336,9 +1335,9 @@ namespace FishBoneChart
     /// 辺上なら false
     /// p3が p1-p2-p3による三角形の内部にあることを判定
     /// </summary>
-    /// <param name="p1">Pointが反時計回りの点Aの默ゅDW</param>
-    /// <param name="p2">Pointが反時計回りの点Bの默ゅDW</param>
-    /// <param name="p3">対象の点Pの默ゅDW</param>
+    /// <param name="p1">Pointが反時計回りの点Aの座標</param>
+    /// <param name="p2">Pointが反時計回りの点Bの座標</param>
+    /// <param name="p3">対象の点Pの座標</param>
     /// <returns>true / false</returns>
     private bool InVector(PointF p1, PointF p2, PointF p3)
     {
