@@ -633,11 +633,6 @@ namespace FishBoneChart
       }
       //=====================
       //--削除処理
-      IDisposable ID = boxes[id] as IDisposable;
-      if (ID != null)
-      {
-        ID.Dispose();
-      }
       OneBox[] tmp = boxes;
       OneBox[] Result = new OneBox[tmp.Length];
       tmp.CopyTo(Result, 0);
@@ -889,11 +884,6 @@ namespace FishBoneChart
         {
           fs.Close();
         }
-      }
-      IDisposable ID = result as IDisposable;
-      if (ID != null)
-      {
-        ID.Dispose();
       }
     }
 
@@ -1521,22 +1511,12 @@ namespace FishBoneChart
           {
             if (record[i] != null)
             {
-              IDisposable ID = record[i] as IDisposable;
-              if (ID != null)
-              {
-                ID.Dispose();
-              }
               record[i] = null;
             }
           }
         }
         else
         {
-          IDisposable ID = record[0] as IDisposable;
-          if (ID != null)
-          {
-            ID.Dispose();
-          }
           for (int i = 1; i < record.Length; i++)
           {
             record[i - 1] = record[i];
