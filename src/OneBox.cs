@@ -42,8 +42,7 @@ class OneBox
         // Only the root gets 'N'. CalcPlace and CalcApex have no case for it, so calling them on
         // the root leaves positions unchanged.
         this.direction = (sbyte)'N';
-        float tmpx = Center.X - 50, tmpy = Center.Y;
-        this.arrowApex = new PointF(tmpx, tmpy);
+        this.arrowApex = new PointF(Center.X - 50, Center.Y);
         this.place.X = Convert.ToInt32(this.arrowApex.X);
         // A 100 x 38 box starts at the apex, which is 50 left of the centre. It is shifted up by
         // half its height, so Center ends up as the box centre.
@@ -78,7 +77,7 @@ class OneBox
         //とりあえず 左に配置を決めうち
         this.direction = (sbyte)'L';
         // The arrow is 1.1 times the box width. For a 100-wide box that is 110.
-        this.arrowOffset = (float)this.place.Width * 1.1F;
+        this.arrowOffset = this.place.Width * 1.1F;
         //新しいフィールドを作成(子 追加時は０長さ）
         this.childLU = new OneBox[0];
         this.childRD = new OneBox[0];
@@ -121,7 +120,7 @@ class OneBox
         this.boxBarWidth = bWid;
         this.place.Width = width;
         this.place.Height = height;
-        this.arrowOffset = (float)this.place.Width * 1.1F;
+        this.arrowOffset = this.place.Width * 1.1F;
         this.childLU = new OneBox[0];
         this.childRD = new OneBox[0];
         // The apex and place are set by the layout (ConsoleInfomation.CalcBoxPlace).
@@ -135,7 +134,7 @@ class OneBox
     //各order毎の一箱辺りのApexのAfterOffset合計を求める   
     public void CopyApexOffset()
     {
-        float sum_off_x = 0;
+        float offsetSum = 0;
         for (int i = 0; i < childLU.Length; ++i)
         {
             //初回はこのboxの射出位置からの射出線分のoffsetを取る
@@ -150,25 +149,25 @@ class OneBox
                         // from the parent's apex. Each later child adds the previous child's back
                         // and fore offsets. These values are set elsewhere, so they must be filled
                         // in before this runs.
-                        sum_off_x = this.childLU[0].place.Width * 0.6F;
+                        offsetSum = this.childLU[0].place.Width * 0.6F;
                         break;
                     case (sbyte)'U':
                     case (sbyte)'D':
-                        sum_off_x = this.childLU[0].place.Height * 0.6F;
+                        offsetSum = this.childLU[0].place.Height * 0.6F;
                         break;
                 }
-                childLU[0].apexBeforeOffset = sum_off_x;
+                childLU[0].apexBeforeOffset = offsetSum;
             }
             //二回目以降は
             else
             {
                 //一つ前を参照
-                sum_off_x = (this.childLU[i - 1].apexBackOffset +
-                    this.childLU[i - 1].apexForeOffset) + sum_off_x;
-                this.childLU[i].apexBeforeOffset = sum_off_x;
+                offsetSum = (this.childLU[i - 1].apexBackOffset +
+                    this.childLU[i - 1].apexForeOffset) + offsetSum;
+                this.childLU[i].apexBeforeOffset = offsetSum;
             }
         }
-        sum_off_x = 0;
+        offsetSum = 0;
         for (int i = 0; i < childRD.Length; ++i)
         {
             if (i == 0)
@@ -178,22 +177,22 @@ class OneBox
                 {
                     case (sbyte)'L':
                     case (sbyte)'R':
-                        sum_off_x = this.childRD[0].place.Width * 0.6F;
+                        offsetSum = this.childRD[0].place.Width * 0.6F;
                         break;
                     case (sbyte)'U':
                     case (sbyte)'D':
-                        sum_off_x = this.childRD[0].place.Height * 0.6F;
+                        offsetSum = this.childRD[0].place.Height * 0.6F;
                         break;
                 }
-                childRD[0].apexBeforeOffset = sum_off_x;
+                childRD[0].apexBeforeOffset = offsetSum;
             }
             //二回目以降は
             else
             {
                 //一つ前を参照
-                sum_off_x = (this.childRD[i - 1].apexBackOffset +
-                    this.childRD[i - 1].apexForeOffset) + sum_off_x;
-                this.childRD[i].apexBeforeOffset = sum_off_x;
+                offsetSum = (this.childRD[i - 1].apexBackOffset +
+                    this.childRD[i - 1].apexForeOffset) + offsetSum;
+                this.childRD[i].apexBeforeOffset = offsetSum;
             }
         }
         return;
@@ -206,26 +205,26 @@ class OneBox
     public int ChildNum()
     {
         //無条件に直下の子OneBoxの数は数える
-        int posi = this.childLU.Length + this.childRD.Length;
+        int count = this.childLU.Length + this.childRD.Length;
 
         //一層下へのチェックへ向かう
         for (int i = 0; i < this.childLU.Length; ++i)
         {
             // The count includes all descendants, not just direct children. A leaf gets 0. This
             // call overwrites the 1 that the root constructor set.
-            posi = this.childLU[i].ChildNum() + posi;
+            count = this.childLU[i].ChildNum() + count;
         }
 
         for (int i = 0; i < this.childRD.Length; ++i)
         {
             //一層下へのチェックへ向かう
-            posi = this.childRD[i].ChildNum() + posi;
+            count = this.childRD[i].ChildNum() + count;
         }
 
-        this.childNumber = posi;
+        this.childNumber = count;
 
         //再帰を終了し、親を一つ登る
-        return posi;
+        return count;
     }
 
 
@@ -327,11 +326,9 @@ class OneBox
     //ルート座標の定義間違いに注意
     private void SetCenter()
     {
-        // The names are swapped: elaryH holds half the width and elaryW holds half the height. The
-        // arithmetic itself gives the true centre.
-        float elaryH = (float)(this.place.Width * 0.5);
-        this.placeCenter.X = (float)(this.place.X + elaryH);
-        float elaryW = (float)(this.place.Height * 0.5);
-        this.placeCenter.Y = (float)(this.place.Y + elaryW);
+        float halfWidth = (float)(this.place.Width * 0.5);
+        this.placeCenter.X = this.place.X + halfWidth;
+        float halfHeight = (float)(this.place.Height * 0.5);
+        this.placeCenter.Y = this.place.Y + halfHeight;
     }
 }
