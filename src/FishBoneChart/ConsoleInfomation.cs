@@ -237,15 +237,12 @@ namespace FishBoneChart
             //--枠とテキストを描く
             boxPen.Color = boxes[h].boxColor;
             boxPen.Width = boxes[h].boxBarWidth;
-            Rectangle R = boxes[h].place;
-            g.DrawRectangle(boxPen, R);
+            g.DrawRectangle(boxPen, boxes[h].place);
             if (boxes[h].text != null && boxes[h].text != "")
             {
-              OneBox oneBox = boxes[h];
-              Font font = new Font(oneBox.fontName, oneBox.fontSize);
+              Font font = new Font(boxes[h].fontName, boxes[h].fontSize);
               strBrush.Color = boxes[h].fontColor;
-              RectangleF textArea = boxes[h].place;
-              g.DrawString(boxes[h].text, font, strBrush, textArea);
+              g.DrawString(boxes[h].text, font, strBrush, boxes[h].place);
               font.Dispose();
             }
             //======================
@@ -254,8 +251,7 @@ namespace FishBoneChart
             {
               continue;
             }
-            OneBox Box = boxes[h];
-            g.DrawLine(arrowPen, Box.arrowRoot, Box.arrowApex);
+            g.DrawLine(arrowPen, boxes[h].arrowRoot, boxes[h].arrowApex);
           }
           g.Dispose();
           boxPen.Dispose();
@@ -379,8 +375,8 @@ namespace FishBoneChart
       if (selectedPos >= 0 && state != 0)
       {
         PointF moveVal = new PointF();
-        moveVal.X = (float)(place.X - anchor.X) / zoom;
-        moveVal.Y = (float)(place.Y - anchor.Y) / zoom;
+        moveVal.X = (place.X - anchor.X) / zoom;
+        moveVal.Y = (place.Y - anchor.Y) / zoom;
         switch (state - 1)
         {
           case 0:
@@ -633,9 +629,8 @@ namespace FishBoneChart
       }
       //=====================
       //--削除処理
-      OneBox[] tmp = boxes;
-      OneBox[] Result = new OneBox[tmp.Length];
-      tmp.CopyTo(Result, 0);
+      OneBox[] Result = new OneBox[boxes.Length];
+      boxes.CopyTo(Result, 0);
       Array.Resize(ref boxes, boxes.Length - 1);
       Array.Copy(Result, 0, boxes, 0, id);
       Array.Copy(Result, id + 1, boxes, id, boxes.Length - id);
@@ -677,8 +672,8 @@ namespace FishBoneChart
     public void Move(Point anchor, Point place)
     {
       PointF moveVal = new PointF();
-      moveVal.X = (float)(place.X - anchor.X) / zoom;
-      moveVal.Y = (float)(place.Y - anchor.Y) / zoom;
+      moveVal.X = (place.X - anchor.X) / zoom;
+      moveVal.Y = (place.Y - anchor.Y) / zoom;
       drawCenter.X = moveAnchor.X - moveVal.X;
       drawCenter.Y = moveAnchor.Y - moveVal.Y;
       movingTimer.Enabled = true;
@@ -693,8 +688,8 @@ namespace FishBoneChart
       {
         float calcZoom = Math.Max
           (
-            (float)drawBMP.Width * zoom * 1.25f,
-            (float)drawBMP.Height * zoom * 1.25f
+            drawBMP.Width * zoom * 1.25f,
+            drawBMP.Height * zoom * 1.25f
           );
         if (calcZoom < 10000)
         {
@@ -962,10 +957,10 @@ namespace FishBoneChart
       txError.Text = "";
       txInput.Text = "";
       txBoxInfo.Text = "";
-      nuFontSize.Value = Convert.ToDecimal(FS);
-      nuBoxBarWid.Value = Convert.ToDecimal(BHL);
-      nuWidth.Value = (decimal)BW;
-      nuHeight.Value = (decimal)38;
+      nuFontSize.Value = FS;
+      nuBoxBarWid.Value = BHL;
+      nuWidth.Value = BW;
+      nuHeight.Value = 38;
       savePath = "";
       zoom = 1.0f;
       selectedPos = -1;
@@ -1110,8 +1105,8 @@ namespace FishBoneChart
     private void MakeRootBox()
     {
       boxes = new OneBox[2];
-      float tmpBoxBarWid = Convert.ToSingle(nuBoxBarWid.Value);
-      float tmpFontSize = Convert.ToSingle(nuFontSize.Value);
+      float barWidth = Convert.ToSingle(nuBoxBarWid.Value);
+      float fontSize = Convert.ToSingle(nuFontSize.Value);
 
       PointF center = new PointF((float)baseBMP.Width - 100, baseBMP.Height * 0.5f);
       boxes[0] =
@@ -1119,22 +1114,20 @@ namespace FishBoneChart
           center, 					// ソースボックスの図形中心
           0, 							// 配列の退避場所
           fontList.SelectedItem.ToString(),         // フォント
-          tmpFontSize, // フォントの大きさ
+          fontSize, // フォントの大きさ
           fontColor.result, 		// フォント色
-          tmpBoxBarWid, //ボックスの太さ 
+          barWidth, //ボックスの太さ 
           boxColor.result 			// アウトライン色
         );
-      float barWid = Convert.ToSingle(nuBoxBarWid.Value);
-      float fntSize = Convert.ToSingle(nuFontSize.Value);
       boxes[1] =
         new OneBox(
           boxes[0],
           boxes[0].arrowApex,
           1, 										// 配列の退避場所
           fontList.SelectedItem.ToString(),
-          fntSize,
+          fontSize,
           fontColor.result,
-          barWid,
+          barWidth,
           boxColor.result
         );
       CalcBoxPlace();
@@ -1411,12 +1404,9 @@ namespace FishBoneChart
     /// <returns>描画上の座標</returns>
     private PointF ConvertCoordinate(PointF pointPict)
     {
-      PointF CenterPoint;
-      float y;
-      float x = drawCenter.X + (float)((pointPict.X - ((float)outBMP.Width) * 0.5) / zoom);
-      y = drawCenter.Y + (float)((pointPict.Y - ((float)outBMP.Height) * 0.5) / zoom);
-      CenterPoint = new PointF(x, y);
-      return CenterPoint;
+      float x = drawCenter.X + (float)((pointPict.X - outBMP.Width * 0.5) / zoom);
+      float y = drawCenter.Y + (float)((pointPict.Y - outBMP.Height * 0.5) / zoom);
+      return new PointF(x, y);
     }
     private void SetHandle(Rectangle source)
     {
@@ -1472,23 +1462,20 @@ namespace FishBoneChart
     {
       if (selectedPos >= 0)
       {
-        OneBox Box = boxes[selectedPos];
         txBoxInfo.Text = string.Format(
           "Width:{0}, Height:{1}, Child:{2}",
           boxes[selectedPos].place.Width,
-          Box.place.Height,
-          Box.childNumber
+          boxes[selectedPos].place.Height,
+          boxes[selectedPos].childNumber
         );
         if (boxes[selectedPos].text != null)
         {
           txInput.Text = boxes[selectedPos].text;
           fontList.SelectedItem = boxes[selectedPos].fontName;
-          decimal fs = Convert.ToDecimal(boxes[selectedPos].fontSize);
-          nuFontSize.Value = fs;
+          nuFontSize.Value = Convert.ToDecimal(boxes[selectedPos].fontSize);
           fontColor.SetColor(boxes[selectedPos].fontColor);
           boxColor.SetColor(boxes[selectedPos].boxColor);
-          decimal bwd = Convert.ToDecimal(boxes[selectedPos].boxBarWidth);
-          nuBoxBarWid.Value = bwd;
+          nuBoxBarWid.Value = Convert.ToDecimal(boxes[selectedPos].boxBarWidth);
         }
       }
       else
