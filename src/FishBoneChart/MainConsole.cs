@@ -604,7 +604,7 @@ namespace FishBoneChart
 
         private void miPrint_Click(object sender, EventArgs e)
         {
-            using (PrintForm form = new PrintForm(ref consoleInfo.baseBMP, consoleInfo.savePath))
+            using (PrintForm form = new PrintForm(consoleInfo.baseBMP, consoleInfo.savePath))
             {
                 form.ShowDialog(this);
             }

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 
-using System.Runtime.ExceptionServices;
-using System.Runtime.InteropServices;
 using System.ComponentModel;
 
 namespace FishBoneChart
@@ -40,7 +38,7 @@ namespace FishBoneChart
         /// Copies the caller's bitmap, so the caller may dispose its own afterwards. If any setup
         /// step throws, the partly built form is disposed and the exception is passed on.
         /// </summary>
-        public PrintForm(ref Bitmap bmp, string path)
+        public PrintForm(Bitmap bmp, string path)
         {
             try
             {
@@ -54,7 +52,7 @@ namespace FishBoneChart
                 ppControl.Document = pDoc;
                 // Replaces the designer default of 5. SetExpanding turns 10 into margins of 100,
                 // which is one inch, because Margins are in hundredths of an inch.
-                tsMargin.Text = string.Format("{0}", 10);
+                tsMargin.Text = "10";
                 tsMargin.ToolTipText = "Hit Enter.\r\nSorry, unit is unknown.";
                 // Reads the tile grid and margins into fields before the first preview renders.
                 SetExpanding();
@@ -347,10 +345,10 @@ namespace FishBoneChart
             // Each tile takes 1/zoomExpand of the bitmap in each direction. Example: a 1000x600
             // bitmap with zoomExpand 2 gives 500x300 source tiles, and tile (1,0) starts at x =
             // 500.
-            sourceRect.Width = (float)printBMP.Width * zoomWidth;
-            sourceRect.Height = (float)printBMP.Height * zoomWidth;
-            sourceRect.X = (float)sourceRect.Width * (uint)xPosPrint;
-            sourceRect.Y = (float)sourceRect.Height * (uint)yPosPrint;
+            sourceRect.Width = printBMP.Width * zoomWidth;
+            sourceRect.Height = printBMP.Height * zoomWidth;
+            sourceRect.X = sourceRect.Width * xPosPrint;
+            sourceRect.Y = sourceRect.Height * yPosPrint;
 
             e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
@@ -382,22 +380,20 @@ namespace FishBoneChart
                 string str = string.Format("({0}, {1})", xPosPrint, yPosPrint);
                 Font font = new Font("Arial", 9);
                 SolidBrush brush = new SolidBrush(Color.Black);
-                double strpos = destRect.Y;
-                e.Graphics.DrawString(str, font, brush, destRect.X, (float)(strpos - (float)font.Height - 1));
+                e.Graphics.DrawString(str, font, brush, destRect.X, destRect.Y - font.Height - 1);
                 font.Dispose();
                 brush.Dispose();
             }
             // Tiles go in row-major order: x advances first, then y with x reset to 0. After the
             // last tile both are reset, so the next preview or print starts again at (0,0).
             e.HasMorePages = true;
-            ushort x = xPosPrint, y = yPosPrint;
-            if (x < hExpand - 1)
+            if (xPosPrint < hExpand - 1)
             {
-                xPosPrint = (ushort)(x + 1);
+                xPosPrint++;
             }
-            else if (y < vExpand - 1)
+            else if (yPosPrint < vExpand - 1)
             {
-                yPosPrint = (ushort)(y + 1);
+                yPosPrint++;
                 xPosPrint = 0;
             }
             else
@@ -478,9 +474,9 @@ namespace FishBoneChart
         /// <summary>
         /// Zoom steps by a factor of 1.25 up or 0.8 down and is clamped to the range 0.02 to 50.
         /// </summary>
-        private void Zoom([MarshalAs(UnmanagedType.U1)]bool flag)
+        private void Zoom(bool zoomPlus)
         {
-            if (flag)
+            if (zoomPlus)
             {
                 if (ppControl.Zoom * 1.25 <= 50)
                 {
@@ -616,8 +612,7 @@ namespace FishBoneChart
         /// With disposing false, only the base cleanup runs. With true, the owned components are
         /// disposed first, and the base cleanup still runs if that throws.
         /// </summary>
-        [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (!disposing)
             {

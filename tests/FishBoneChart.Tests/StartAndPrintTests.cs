@@ -38,7 +38,7 @@ public class StartAndPrintTests
     public void PrintTilesTwoByTwoGiveFourPagesEachTime()
     {
         using (Window w = new Window())
-        using (PrintForm form = new PrintForm(ref w.Chart.baseBMP, w.Chart.savePath))
+        using (PrintForm form = new PrintForm(w.Chart.baseBMP, w.Chart.savePath))
         {
             ToolStrip bar = form.Controls.Find("ts1", true).OfType<ToolStrip>().Single();
             bar.Items["tsHexpand"].Text = "2";
@@ -66,7 +66,7 @@ public class StartAndPrintTests
         {
             g.Clear(Color.Red);
         }
-        using (PrintForm form = new PrintForm(ref chart, ""))
+        using (PrintForm form = new PrintForm(chart, ""))
         {
             ToolStrip bar = form.Controls.Find("ts1", true).OfType<ToolStrip>().Single();
             bar.Items["tsHexpand"].Text = "0";
@@ -97,7 +97,7 @@ public class StartAndPrintTests
     public void ZoomPlusFirstKeepsAZoomAboveZero()
     {
         using (Window w = new Window())
-        using (PrintForm form = new PrintForm(ref w.Chart.baseBMP, w.Chart.savePath))
+        using (PrintForm form = new PrintForm(w.Chart.baseBMP, w.Chart.savePath))
         {
             ToolStrip bar = form.Controls.Find("ts1", true).OfType<ToolStrip>().Single();
             ((ToolStripButton)bar.Items["tsZoomP"]).PerformClick();
