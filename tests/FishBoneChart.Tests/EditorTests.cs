@@ -7,7 +7,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Xunit;
 
-public class JobTests
+public class EditorTests
 {
     [Fact]
     public void SelectShowsTheBoxAndLoadsItIntoTheControls()
